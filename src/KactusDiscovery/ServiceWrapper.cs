@@ -11,7 +11,10 @@ namespace KactusDiscovery
 		public ServiceWrapper(string valueA, string valueB)
 		{
 			EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
-			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address);
+			// TLS: el servidor se autentica con un certificado emitido a su nombre y el canal va cifrado
+			NetTcpBinding binding = new NetTcpBinding(SecurityMode.Transport);
+			binding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
+			ChannelFactory<T> factory = new ChannelFactory<T>(binding, address);
 			Channel = factory.CreateChannel();
 		}
 	}

@@ -1,12 +1,18 @@
 // Stand-in for the Kactus application server: a plain WCF service under Mono that answers IKNmPlapoWCF from the call's input.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
 using System.Runtime.Serialization;
+using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using System.Threading;
+using System.Threading.Tasks;
 using KNmPlapoBD.ServiceReference;
 
 namespace KactusServer
@@ -205,6 +211,84 @@ namespace KactusServer
 			fault.Headers.RelatesTo = OperationContext.Current.IncomingMessageHeaders.MessageId;
 		}
 	}
+
+	// Mono no implementa la seguridad de transporte de net.tcp: este puerto atiende la petición de
+	// actualización a TLS del cliente con el certificado kactus.pfx (CN=localhost) y pasa el resto
+	// del preámbulo y los mensajes, ya descifrados, al servicio WCF que escucha en otro puerto local.
+	public static class CanalSeguro
+	{
+		public static void Atender(int puerto, int puertoServicio, X509Certificate2 certificado)
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, puerto);
+			listener.Start();
+			new Thread(() =>
+			{
+				while (true)
+				{
+					TcpClient cliente = listener.AcceptTcpClient();
+					ThreadPool.QueueUserWorkItem(_ => Conectar(cliente, puertoServicio, certificado));
+				}
+			}) { IsBackground = true }.Start();
+		}
+
+		private static void Conectar(TcpClient cliente, int puertoServicio, X509Certificate2 certificado)
+		{
+			try
+			{
+				using (cliente)
+				using (TcpClient servicio = new TcpClient("localhost", puertoServicio))
+				{
+					NetworkStream red = cliente.GetStream();
+					MemoryStream preambulo = new MemoryStream();
+					int registro;
+					// Registros de versión (0), modo (1), vía (2) y codificación (3) hasta la petición de actualización (9)
+					while ((registro = red.ReadByte()) != 9)
+					{
+						if (registro < 0 || registro > 3)
+							return;
+						preambulo.WriteByte((byte)registro);
+						Copia(red, preambulo, registro == 0 ? 2 : registro == 2 ? LeeLargo(red, preambulo) : 1);
+					}
+					Copia(red, new MemoryStream(), LeeLargo(red, new MemoryStream()));
+					red.WriteByte(10);
+					SslStream ssl = new SslStream(red);
+					ssl.AuthenticateAsServer(certificado);
+					Stream interno = servicio.GetStream();
+					interno.Write(preambulo.ToArray(), 0, (int)preambulo.Length);
+					Task.WaitAny(ssl.CopyToAsync(interno), interno.CopyToAsync(ssl));
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		private static int LeeLargo(Stream red, MemoryStream preambulo)
+		{
+			int largo = 0, desplazamiento = 0, b;
+			do
+			{
+				b = red.ReadByte();
+				if (b < 0)
+					throw new EndOfStreamException();
+				preambulo.WriteByte((byte)b);
+				largo |= (b & 0x7F) << desplazamiento;
+				desplazamiento += 7;
+			} while ((b & 0x80) != 0);
+			return largo;
+		}
+
+		private static void Copia(Stream red, MemoryStream preambulo, int largo)
+		{
+			for (int i = 0; i < largo; i++)
+			{
+				int b = red.ReadByte();
+				if (b < 0)
+					throw new EndOfStreamException();
+				preambulo.WriteByte((byte)b);
+			}
+		}
+	}
 	#endregion
 
 	class Program
@@ -212,7 +296,11 @@ namespace KactusServer
 		static void Main(string[] args)
 		{
 			ServiceHost host = new ServiceHost(typeof(KNmPlapoWCF), new Uri("net.tcp://localhost:" + args[0] + "/"));
-			ServiceEndpoint endpoint = host.AddServiceEndpoint(typeof(IKNmPlapoWCF), new NetTcpBinding(SecurityMode.None), "IKNmPlapoWCF");
+			TcpListener libre = new TcpListener(IPAddress.Loopback, 0);
+			libre.Start();
+			int puertoServicio = ((IPEndPoint)libre.LocalEndpoint).Port;
+			libre.Stop();
+			ServiceEndpoint endpoint = host.AddServiceEndpoint(typeof(IKNmPlapoWCF), new NetTcpBinding(SecurityMode.None), "IKNmPlapoWCF", new Uri("net.tcp://localhost:" + puertoServicio + "/IKNmPlapoWCF"));
 			foreach (OperationDescription operation in endpoint.Contract.Operations)
 			{
 				operation.Behaviors.Remove<DataContractSerializerOperationBehavior>();
@@ -221,6 +309,7 @@ namespace KactusServer
 			host.Open();
 			foreach (ChannelDispatcher dispatcher in host.ChannelDispatchers)
 				dispatcher.ErrorHandlers.Add(new FaultHandler());
+			CanalSeguro.Atender(int.Parse(args[0]), puertoServicio, new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "kactus.pfx"), ""));
 			Console.WriteLine("KactusServer escuchando en net.tcp://localhost:" + args[0] + "/");
 			Thread.Sleep(Timeout.Infinite);
 		}
