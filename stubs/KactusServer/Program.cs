@@ -249,6 +249,7 @@ namespace KactusServer
 						preambulo.WriteByte((byte)registro);
 						Copia(red, preambulo, registro == 0 ? 2 : registro == 2 ? LeeLargo(red, preambulo) : 1);
 					}
+					// Se descarta el tipo pedido ("application/ssl-tls") y se responde la actualización (10)
 					Copia(red, new MemoryStream(), LeeLargo(red, new MemoryStream()));
 					red.WriteByte(10);
 					SslStream ssl = new SslStream(red);
