@@ -64,9 +64,9 @@ namespace KNmPlapoBD
 				object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 				if (result == null) { return DBNull.Value; } else { return result; }
 			}
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -103,9 +103,9 @@ namespace KNmPlapoBD
 				Params = "";
 				return result;
 			}
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -135,9 +135,9 @@ namespace KNmPlapoBD
 			{
 				return com.AS_DataRequest(ProviderName, XData);
 			}
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -160,9 +160,9 @@ namespace KNmPlapoBD
 			{
 				return com.AS_GetProviderNames();
 			}
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -185,9 +185,9 @@ namespace KNmPlapoBD
 			{
 				return com.AS_GetParams(ProviderName, ref OwnerData);
 			}
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -210,9 +210,9 @@ namespace KNmPlapoBD
 			{
 				return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
 			}
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -235,9 +235,9 @@ namespace KNmPlapoBD
 			{
 				com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
 			}
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -274,9 +274,9 @@ namespace KNmPlapoBD
 				p_data_out = (Object[])xpData_OUT;
 				return xresult;
 			}
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -310,9 +310,9 @@ namespace KNmPlapoBD
 				pDataOUT = (Object[])Xresult;
 				return XintResult;
 			}
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -336,9 +336,9 @@ namespace KNmPlapoBD
 			{
 				return com.BuscarFechaServidor();
 			}
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -362,9 +362,9 @@ namespace KNmPlapoBD
             {
                 com.ActualizarSalidas(pStCodProg);
             }
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
             {
@@ -392,9 +392,9 @@ namespace KNmPlapoBD
                 com.BuscarPathProgramaArreglo(XpArrPrograma, pStParams, pStTipUsua, pStCodUsua, out XresultOut);
                 pDataOUT = (object[])XresultOut;
             }
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -420,9 +420,9 @@ namespace KNmPlapoBD
                 int Xresult = (int)com.GenerarRMT(XpDataIN);
                 return Xresult;
             }
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -447,9 +447,9 @@ namespace KNmPlapoBD
                 object[] XpDataIN = (object[])pDataIN;
                 com.AsignaEmpresa(XpDataIN);
             }
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -477,9 +477,9 @@ namespace KNmPlapoBD
                 pDataOUT = (object[])XresultTemp;
                 return XintResult;
             }
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -517,9 +517,9 @@ namespace KNmPlapoBD
                 pDataOut = (object[])XresultOut;
                 return XintResult;
             }
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
@@ -551,9 +551,9 @@ namespace KNmPlapoBD
                 pDataOut = (object[])XresultOut;
                 return XintResult;
             }
-			catch (System.ServiceModel.FaultException cula)
+			catch (System.ServiceModel.FaultException fe)
 			{
-				throw new System.Runtime.InteropServices.COMException(cula.Message);
+				throw new System.Runtime.InteropServices.COMException(fe.Message);
 			}
 			catch (CommunicationException ce)
 			{
