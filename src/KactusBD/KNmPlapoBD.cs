@@ -10,7 +10,7 @@ namespace KNmPlapoBD
 	[System.Runtime.InteropServices.GuidAttribute("2FA309CB-EDE5-40F7-A1F3-123D78D3A5A3")]
 	public interface IKNmPlapo
 	{
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string pStServidor, string pStPuerto);
 		int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 		int Generic(object pDataIN, out object pDataOUT);
 		DateTime BuscarFechaServidor();
@@ -37,8 +37,8 @@ namespace KNmPlapoBD
 		private object g_data_in;
 		private object g_data_out;
 		private string g_Txterror;
-		private string g_valueA;
-		private string g_valueB;
+		private string g_servidor;
+		private string g_puerto;
 		#endregion
 
 		#region Constructores de la clase
@@ -50,7 +50,7 @@ namespace KNmPlapoBD
 		#region Metodos privados
 		private void InicializaServer()
 		{
-			Set_Appserver(g_valueA, g_valueB);
+			Set_Appserver(g_servidor, g_puerto);
 			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
 				throw new System.Runtime.InteropServices.COMException(g_Txterror);
 		}
@@ -255,10 +255,10 @@ namespace KNmPlapoBD
 		#endregion Implementación IAppServer
 
 		#region Metodo para inicializar el canal al appserver
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string pStServidor, string pStPuerto)
 		{
-			g_valueA = valueA; g_valueB = valueB;
-			com = new ServiceWrapper<ServiceReference.IKNmPlapoWCF>(valueA, valueB).Channel;
+			g_servidor = pStServidor; g_puerto = pStPuerto;
+			com = new ServiceWrapper<ServiceReference.IKNmPlapoWCF>(pStServidor, pStPuerto).Channel;
 		}
 		#endregion Metodo para inicializar el canal al appserver
 

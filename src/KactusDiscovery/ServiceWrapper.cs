@@ -7,10 +7,9 @@ namespace KactusDiscovery
 	{
 		public T Channel { get; private set; }
 
-		// valueA: servidor de aplicaciones, valueB: puerto
-		public ServiceWrapper(string valueA, string valueB)
+		public ServiceWrapper(string servidor, string puerto)
 		{
-			EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+			EndpointAddress address = new EndpointAddress("net.tcp://" + servidor + ":" + puerto + "/" + typeof(T).Name);
 			// TLS: el servidor se autentica con un certificado emitido a su nombre y el canal va cifrado
 			NetTcpBinding binding = new NetTcpBinding(SecurityMode.Transport);
 			binding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
