@@ -270,8 +270,8 @@ namespace KNmPlapoBD
 				g_data_in = p_data_in;
 				object[] XpDataIN = (Object[])p_data_in;
 				object[] xpData_OUT;
-				int xresult = (int)com.ProgramLogin(XpDataIN, out xpData_OUT, out p_txtError);
-				p_data_out = (Object[])xpData_OUT;
+				int xresult = com.ProgramLogin(XpDataIN, out xpData_OUT, out p_txtError);
+				p_data_out = xpData_OUT;
 				return xresult;
 			}
 			catch (System.ServiceModel.FaultException fe)
@@ -306,8 +306,8 @@ namespace KNmPlapoBD
 			try
 			{
 				object[] Xresult;
-				int XintResult = (int)com.Generic(XpData, out Xresult);
-				pDataOUT = (Object[])Xresult;
+				int XintResult = com.Generic(XpData, out Xresult);
+				pDataOUT = Xresult;
 				return XintResult;
 			}
 			catch (System.ServiceModel.FaultException fe)
@@ -390,7 +390,7 @@ namespace KNmPlapoBD
                 object[] XresultOut;
 
                 com.BuscarPathProgramaArreglo(XpArrPrograma, pStParams, pStTipUsua, pStCodUsua, out XresultOut);
-                pDataOUT = (object[])XresultOut;
+                pDataOUT = XresultOut;
             }
 			catch (System.ServiceModel.FaultException fe)
 			{
@@ -417,8 +417,7 @@ namespace KNmPlapoBD
             try
             {
                 object[] XpDataIN = (object[])pDataIN;
-                int Xresult = (int)com.GenerarRMT(XpDataIN);
-                return Xresult;
+                return com.GenerarRMT(XpDataIN);
             }
 			catch (System.ServiceModel.FaultException fe)
 			{
@@ -473,8 +472,8 @@ namespace KNmPlapoBD
             {
                 object[] XpDataIN = (object[])pDataIN;
                 object[] XresultTemp;
-                int XintResult = (int)com.EjecutarSQL(XpDataIN, out XresultTemp, out pStError);
-                pDataOUT = (object[])XresultTemp;
+                int XintResult = com.EjecutarSQL(XpDataIN, out XresultTemp, out pStError);
+                pDataOUT = XresultTemp;
                 return XintResult;
             }
 			catch (System.ServiceModel.FaultException fe)
@@ -486,8 +485,8 @@ namespace KNmPlapoBD
 				InicializaServer();
                 object[] XpDataIN = (object[])pDataIN;
                 object[] XresultTemp;
-                int XintResult = (int)com.EjecutarSQL(XpDataIN, out XresultTemp, out pStError);
-                pDataOUT = (object[])XresultTemp;
+                int XintResult = com.EjecutarSQL(XpDataIN, out XresultTemp, out pStError);
+                pDataOUT = XresultTemp;
                 return XintResult;
 			}
 			catch (TimeoutException te)
@@ -495,8 +494,8 @@ namespace KNmPlapoBD
 				InicializaServer();
                 object[] XpDataIN = (object[])pDataIN;
                 object[] XresultTemp;
-                int XintResult = (int)com.EjecutarSQL(XpDataIN, out XresultTemp, out pStError);
-                pDataOUT = (object[])XresultTemp;
+                int XintResult = com.EjecutarSQL(XpDataIN, out XresultTemp, out pStError);
+                pDataOUT = XresultTemp;
                 return XintResult;
 			}
 			catch (Exception ex)
@@ -513,8 +512,8 @@ namespace KNmPlapoBD
             {
                 object[] XpDataIN = (object[])pDataIn;
                 object[] XresultOut;
-                int XintResult = (int)com.Procesar(XpDataIN, out XresultOut, out pStError);
-                pDataOut = (object[])XresultOut;
+                int XintResult = com.Procesar(XpDataIN, out XresultOut, out pStError);
+                pDataOut = XresultOut;
                 return XintResult;
             }
 			catch (System.ServiceModel.FaultException fe)
@@ -547,8 +546,8 @@ namespace KNmPlapoBD
             try
             {
                 XpDataIN = (object[])pDataIn;
-                XintResult = (int)com.Progreso(XpDataIN, out XresultOut, out pStError);
-                pDataOut = (object[])XresultOut;
+                XintResult = com.Progreso(XpDataIN, out XresultOut, out pStError);
+                pDataOut = XresultOut;
                 return XintResult;
             }
 			catch (System.ServiceModel.FaultException fe)
@@ -560,8 +559,8 @@ namespace KNmPlapoBD
 				InicializaServer();
 
 				XpDataIN = (object[])pDataIn;
-				XintResult = (int)com.Progreso(XpDataIN, out XresultOut, out pStError);
-				pDataOut = (object[])XresultOut;
+				XintResult = com.Progreso(XpDataIN, out XresultOut, out pStError);
+				pDataOut = XresultOut;
 				return XintResult;
 			}
 			catch (TimeoutException te)
@@ -569,8 +568,8 @@ namespace KNmPlapoBD
 				InicializaServer();
 
 				XpDataIN = (object[])pDataIn;
-				XintResult = (int)com.Progreso(XpDataIN, out XresultOut, out pStError);
-				pDataOut = (object[])XresultOut;
+				XintResult = com.Progreso(XpDataIN, out XresultOut, out pStError);
+				pDataOut = XresultOut;
 				return XintResult;
 			}
 			catch (Exception ex)
